@@ -1,0 +1,21 @@
+using UnityEngine;
+
+public class CountScore : MonoBehaviour{
+    private TextMesh scoreText;
+    private GameObject g;
+
+    // Use this for initialization
+    private void Start(){
+        // Requires exactly one object tagged FinalScore; scoreText is read every frame.
+        g = (GameObject.FindGameObjectWithTag("FinalScore"));
+        scoreText = (GameObject.FindGameObjectWithTag("FinalScore")).GetComponent<TextMesh>();
+    }
+
+    private void Update(){
+        if (g == null){
+            Debug.Log("null");
+        }
+
+        scoreText.text = "Score: " + UITurtleCount.score.ToString();
+    }
+}

@@ -120,8 +120,8 @@ namespace UnityEngine
 
         static void Trigger(string message, (SphereCollider a, SphereCollider b) pair)
         {
-            foreach (MonoBehaviour mb in pair.a.gameObject.components.OfType<MonoBehaviour>().ToList()) Send(mb, message, pair.b);
-            foreach (MonoBehaviour mb in pair.b.gameObject.components.OfType<MonoBehaviour>().ToList()) Send(mb, message, pair.a);
+            foreach (MonoBehaviour mb in pair.a.gameObject.components.OfType<MonoBehaviour>()) Send(mb, message, pair.b);
+            foreach (MonoBehaviour mb in pair.b.gameObject.components.OfType<MonoBehaviour>()) Send(mb, message, pair.a);
         }
     }
 }

@@ -90,7 +90,6 @@ namespace UnityEngine
         public Vector3 localPosition;
         public Vector3 eulerAngles;
         public Transform parent { get; private set; }
-        public int childCount => children.Count;
 
         public Vector3 position
         {
@@ -124,7 +123,7 @@ namespace UnityEngine
         }
 
         public Transform GetChild(int index) => children[index];
-        IEnumerator IEnumerable.GetEnumerator() => children.ToList().GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => children.GetEnumerator();
     }
 
     public struct Vector3

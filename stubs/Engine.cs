@@ -40,19 +40,20 @@ namespace UnityEngine
 
         public static void Step()
         {
-            foreach (MonoBehaviour mb in Behaviours().Where(mb => !mb.awoken && mb.gameObject.activeInHierarchy))
+            var behaviours = objects.SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList();
+            foreach (MonoBehaviour mb in behaviours.Where(mb => !mb.awoken && mb.gameObject.activeInHierarchy))
             {
                 mb.awoken = true;
                 Send(mb, "Awake");
             }
-            foreach (MonoBehaviour mb in Behaviours().Where(mb => !mb.started && mb.enabled && mb.gameObject.activeInHierarchy))
+            foreach (MonoBehaviour mb in behaviours.Where(mb => !mb.started && mb.enabled && mb.gameObject.activeInHierarchy))
             {
                 mb.started = true;
                 Send(mb, "Start");
             }
-            SendRunning("FixedUpdate");
+            SendRunning(behaviours, "FixedUpdate");
             Physics();
-            SendRunning("Update");
+            SendRunning(behaviours, "Update");
 
             var waiting = routines;
             routines = new List<(MonoBehaviour, IEnumerator, float)>();
@@ -80,11 +81,9 @@ namespace UnityEngine
             foreach (Transform child in obj.transform) Remove(child.gameObject);
         }
 
-        static List<MonoBehaviour> Behaviours() => objects.SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList();
-
-        static void SendRunning(string message)
+        static void SendRunning(List<MonoBehaviour> behaviours, string message)
         {
-            foreach (MonoBehaviour mb in Behaviours())
+            foreach (MonoBehaviour mb in behaviours)
                 if (mb.started && mb.enabled && mb.gameObject.activeInHierarchy) Send(mb, message);
         }
 

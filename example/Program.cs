@@ -129,7 +129,9 @@ public static class Scene
         controller.AddComponent<MainMenu>();
         controller.AddComponent<ParticleSystem>();
         Make("Title", null, 0, 2, 3).AddComponent<TextMesh>().text = "Baby sea turtles need your help";
-        Make("Mother Turtle", null, 0, 0, 3, "Mother Turtle");
+        GameObject mother = Make("Mother Turtle", null, 0, 0, 3, "Mother Turtle");
+        mother.SetActive(false);
+        controller.GetComponent<MainMenu>().MotherTurtle = mother;
         return controller;
     }
 

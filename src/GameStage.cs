@@ -100,7 +100,7 @@ public class GameStage: MonoBehaviour{
 
     /// <summary>
     /// Device handles are refreshed in FixedUpdate, so Update reads the last fixed step's value; in
-    /// VR a frame before the first fixed step would find them null.
+    /// VR a frame before the first fixed step finds them null and reads no press.
     /// </summary>
     private void FixedUpdate(){
 
@@ -116,7 +116,7 @@ public class GameStage: MonoBehaviour{
 
         // In VR this tests the trigger being held, not a new press; gameStarted stops the start
         // block repeating.
-        bool buttonPressedOrKeyDown = testingWithFPS ? Input.GetKeyDown("space") : leftDevice.GetPress(SteamVR_Controller.ButtonMask.Trigger) || rightDevice.GetPress(SteamVR_Controller.ButtonMask.Trigger);
+        bool buttonPressedOrKeyDown = testingWithFPS ? Input.GetKeyDown("space") : leftDevice != null && (leftDevice.GetPress(SteamVR_Controller.ButtonMask.Trigger) || rightDevice.GetPress(SteamVR_Controller.ButtonMask.Trigger));
 
         // Start game on tracker input
         if (!gameStarted && buttonPressedOrKeyDown){

@@ -16,6 +16,8 @@ public class MainMenu : MonoBehaviour{
     private TextMesh text;
     private ParticleSystem ps;
     private bool start;
+    // The Mother Turtle is inactive in the scene, so it is wired here, not found by tag.
+    public GameObject MotherTurtle;
     private void Awake(){
         trackedObj = GetComponent<SteamVR_TrackedObject>();
     }
@@ -25,20 +27,18 @@ public class MainMenu : MonoBehaviour{
         ps = this.gameObject.GetComponent<ParticleSystem>();
     }
     private void FixedUpdate(){
-        // device stays null until the first fixed step.
+        // device stays null until the first fixed step; Update waits for it.
         device = SteamVR_Controller.Input((int) trackedObj.index);
     }
 
     private void Update(){
         
-        if (device.GetPress(SteamVR_Controller.ButtonMask.Trigger)){
+        if (device != null && device.GetPress(SteamVR_Controller.ButtonMask.Trigger)){
             text.gameObject.SetActive(false);
 
             if (!start){
                 start = true;
-                // FindGameObjectWithTag returns active objects only, so the Mother Turtle must
-                // already be active for this to succeed.
-                GameObject.FindGameObjectWithTag("Mother Turtle").SetActive(true);
+                MotherTurtle.SetActive(true);
                
             }
         }

@@ -332,6 +332,8 @@ public class GameTests
         GameObject controller = Scene.Menu();
         Engine.Step();
         Transform title = UnityEngine.Object.FindObjectOfType<TextMesh>().transform;
+        // The Mother Turtle starts inactive, so no tag lookup finds it.
+        Assert.Null(GameObject.FindGameObjectWithTag("Mother Turtle"));
         Act(controller, "trigger");
         Assert.False(Shown(title));
         Assert.True(GameObject.FindGameObjectWithTag("Mother Turtle").activeSelf);

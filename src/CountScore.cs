@@ -2,17 +2,17 @@ using UnityEngine;
 
 public class CountScore : MonoBehaviour{
     private TextMesh scoreText;
-    private GameObject g;
+    private GameObject finalScore;
 
     // Use this for initialization
     private void Start(){
         // Requires exactly one object tagged FinalScore; scoreText is read every frame.
-        g = (GameObject.FindGameObjectWithTag("FinalScore"));
-        scoreText = (GameObject.FindGameObjectWithTag("FinalScore")).GetComponent<TextMesh>();
+        finalScore = GameObject.FindGameObjectWithTag("FinalScore");
+        scoreText = GameObject.FindGameObjectWithTag("FinalScore").GetComponent<TextMesh>();
     }
 
     private void Update(){
-        if (g == null){
+        if (finalScore == null){
             Debug.Log("null");
         }
 

@@ -144,7 +144,7 @@ public class GameStage: MonoBehaviour{
             else{
                 // Set the mother turtle to not walk, and turn towards the player
                 movingMotherTurtle = false;
-                MotherTurtleChar.Move(new Vector3(0, 0, 0), false, false);
+                MotherTurtleChar.Move(Vector3.zero, false, false);
                 MotherTurtleChar.transform.LookAt(Player);
                 // Keeps only the yaw so LookAt at the player's height does not tilt the turtle.
                 MotherTurtleChar.transform.eulerAngles = new Vector3(0, MotherTurtleChar.transform.eulerAngles.y, 0);
@@ -152,7 +152,7 @@ public class GameStage: MonoBehaviour{
         }
         else if (endingCutscene){
             // Resets rotation to face world +Z before walking off.
-            MotherTurtleChar.transform.eulerAngles = new Vector3(0, 0, 0);
+            MotherTurtleChar.transform.eulerAngles = Vector3.zero;
             Vector3 dir = new Vector3(0, 0, 1);
             MotherTurtleChar.Move(dir.normalized*1, false, false);
         }
@@ -253,7 +253,7 @@ public class GameStage: MonoBehaviour{
         // End game, show success screen and wait to main menu
         EndGameUI.gameObject.SetActive(true);
         EndGameUI.GetChild(0).gameObject.SetActive(true);
-        // Reads the static turturtlesSaved as it stands at this moment.
+        // Reads the static turtlesSaved as it stands at this moment.
         EndGameUI.GetChild(0).gameObject.GetComponent<TextMesh>().text = "TURTLES SAVED: " + turtlesSaved + "/" + totalTurtles;
 
         AkSoundEngine.PostEvent(AK.EVENTS.STOP_BACKGROUNDNOISE, SoundBank);

@@ -8,7 +8,7 @@ public class CountScore : MonoBehaviour{
     private void Start(){
         // Requires exactly one object tagged FinalScore; scoreText is read every frame.
         finalScore = GameObject.FindGameObjectWithTag("FinalScore");
-        scoreText = GameObject.FindGameObjectWithTag("FinalScore").GetComponent<TextMesh>();
+        scoreText = finalScore.GetComponent<TextMesh>();
     }
 
     private void Update(){
